@@ -1,0 +1,43 @@
+using System.Windows;
+using System.Windows.Controls;
+
+namespace Logistik
+{
+    /// <summary>
+    /// Interaction logic for SplashView.xaml
+    /// </summary>
+    public partial class SplashView : Window
+    {
+        /// <summary>
+        /// One shared window, which ShowSplash reuses instead of opening another.
+        /// </summary>
+        static SplashView _splash;
+        public SplashView()
+        {
+            InitializeComponent();
+
+        }
+
+        public static void ShowSplash()
+        {
+            if (_splash == null)
+                _splash = new SplashView();
+            _splash.Show();
+        }
+        /// <summary>
+        /// Call only after ShowSplash has created the window.
+        /// </summary>
+        public static void CloseSplash()
+        {
+            _splash.Close();
+        }
+        public void DisplayMessage(string message)
+        {
+            txtStatus.Text = message;
+        }
+
+
+
+
+    }
+}
