@@ -103,7 +103,7 @@ namespace Logistik.Shared
                     
                     if (!TSOK)
                     {
-                        _eventAggregator.GetEvent<AppInitializedEvent>().Publish("Greška pri autorizaciji klijenta!");
+                        _eventAggregator.GetEvent<ClientCheckerEvent>().Publish("Greška pri autorizaciji klijenta!");
                     }
 
                     // Keeps the new timestamp so the next tick compares against it. All failures

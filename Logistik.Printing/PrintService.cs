@@ -1,0 +1,6 @@
+namespace Logistik.Printing
+{
+    public class PrintService
+    {
+    }
+}

@@ -1,0 +1,8 @@
+namespace Logistik.Model
+{
+    public class AppSetting
+    {
+        public string ParameterID { get; set; }
+        public string ParamValue { get; set; }
+    }
+}
