@@ -23,7 +23,11 @@ namespace Logistik.Shared
 
     public interface IUIViewService
     {
-        void AddToCatalog(Window view, Guid viewId);
+        /// <summary>
+        /// Keeps a window by its view id. The window is taken as object, so that the service can be
+        /// loaded where WPF is absent (Mono).
+        /// </summary>
+        void AddToCatalog(object view, Guid viewId);
 
         void ShowView<T>(string viewName, T dataContext, ViewPosition position, ViewLayout layout, Guid ownerViewId, ViewClosingModeEnum closingMode, double width, double height);
     }
@@ -35,7 +39,7 @@ namespace Logistik.Shared
     [PartCreationPolicy(CreationPolicy.Shared)]
     public class UIViewService : IUIViewService
     {
-        private readonly Dictionary<Guid, Window> _windows = new Dictionary<Guid, Window>();
+        private readonly Dictionary<Guid, object> _windows = new Dictionary<Guid, object>();
         private readonly ViewFactory _viewFactory;
 
         [ImportingConstructor]
@@ -44,7 +48,7 @@ namespace Logistik.Shared
             _viewFactory = viewFactory;
         }
 
-        public void AddToCatalog(Window view, Guid viewId)
+        public void AddToCatalog(object view, Guid viewId)
         {
             _windows[viewId] = view;
         }
@@ -55,9 +59,9 @@ namespace Logistik.Shared
             view.DataContext = dataContext;
 
             Window window = new Window { Content = view, Width = width, Height = height, ShowInTaskbar = false };
-            Window owner;
+            object owner;
             if (_windows.TryGetValue(ownerViewId, out owner))
-                window.Owner = owner;
+                window.Owner = (Window)owner;
 
             if (position == ViewPosition.MiddleCenter)
                 window.WindowStartupLocation = owner != null ? WindowStartupLocation.CenterOwner : WindowStartupLocation.CenterScreen;

@@ -13,6 +13,7 @@ namespace Logistik.Data
     public abstract class Repository : IDisposable
     {
         private readonly DbConnection _connection;
+        private readonly string _connectionString;
 
         protected Repository()
             : this(ConfigurationManager.ConnectionStrings["LogistikDatabase"].ConnectionString)
@@ -23,7 +24,7 @@ namespace Logistik.Data
         {
             ConnectionStringSettings settings = ConfigurationManager.ConnectionStrings["LogistikDatabase"];
             _connection = DbProviderFactories.GetFactory(settings.ProviderName).CreateConnection();
-            _connection.ConnectionString = connectionString;
+            _connectionString = connectionString;
         }
 
         protected DataTable Query(string sql, params object[] values)
@@ -55,8 +56,13 @@ namespace Logistik.Data
 
         private DbCommand CreateCommand(string sql, object[] values)
         {
+            // The connection string is taken at first use, so a wrong one fails the call, not the
+            // construction.
             if (_connection.State != ConnectionState.Open)
+            {
+                _connection.ConnectionString = _connectionString;
                 _connection.Open();
+            }
 
             DbCommand command = _connection.CreateCommand();
             command.CommandText = sql;
