@@ -16,7 +16,7 @@ namespace Logistik.Tests
         {
             List<string> checker = Parts.Main.Published<ClientCheckerEvent>();
             List<string> initialized = Parts.Main.Published<AppInitializedEvent>();
-            Parts.Sql("DELETE FROM clientseats");
+            Parts.Scalar("DELETE FROM clientseats");
             AppContext.Current.ClientNo = "07";
             AppContext.Current.ClientTS = new byte[0];
 
@@ -27,7 +27,7 @@ namespace Logistik.Tests
             Assert.Equal(first, SeatStamp());
             Assert.Empty(checker);
 
-            Parts.Sql("UPDATE clientseats SET stamp = @p1 WHERE clientno = @p0", "07", new byte[] { 1, 2, 3 });
+            Parts.Scalar("UPDATE clientseats SET stamp = @p1 WHERE clientno = @p0", "07", new byte[] { 1, 2, 3 });
 
             Parts.WaitFor(() => checker.Count > 0, 25);
             Assert.Equal(new[] { "Greška pri autorizaciji klijenta!" }, checker);

@@ -92,18 +92,6 @@ namespace Logistik.Tests
             }
         }
 
-        public static void Sql(string sql, params object[] values)
-        {
-            using (NpgsqlConnection connection = new NpgsqlConnection(ConfigurationManager.ConnectionStrings["LogistikDatabase"].ConnectionString))
-            using (NpgsqlCommand command = new NpgsqlCommand(sql, connection))
-            {
-                connection.Open();
-                for (int i = 0; i < values.Length; i++)
-                    command.Parameters.AddWithValue("p" + i, values[i]);
-                command.ExecuteNonQuery();
-            }
-        }
-
         public static object Scalar(string sql, params object[] values)
         {
             using (NpgsqlConnection connection = new NpgsqlConnection(ConfigurationManager.ConnectionStrings["LogistikDatabase"].ConnectionString))
@@ -122,7 +110,7 @@ namespace Logistik.Tests
         /// </summary>
         public static void SeedDatabase()
         {
-            Sql(@"UPDATE appsettings SET paramvalue = v.value FROM (VALUES
+            Scalar(@"UPDATE appsettings SET paramvalue = v.value FROM (VALUES
                     ('APP001', '01'), ('APP009', '02'), ('APP010', '02'), ('APP011', '02'), ('DLMTNT', '7'), ('DLMTT1', '20'),
                     ('GWADDR', 'http://127.0.0.1:1/gw'), ('GWCAUT', 'AUT-42'), ('GWPSWD', 'tajna'), ('GWXSLT', 'xslt'),
                     ('CMP001', 'Špedicija d.o.o.'), ('CMP002', 'Glavna 1'), ('CMP003', '12345678'), ('CMP004', '11000'),

@@ -81,6 +81,21 @@ namespace Logistik.Tests
         }
 
         [Fact]
+        public void StartupCompleted_ShowsTheHeaderAndStartsTheDataExchange()
+        {
+            AppContext.Current.CompanyData = new CompanyData { CompanyName = "Špedicija d.o.o.", CompanyTIN = "12345678" };
+            AppContext.Current.OrgUnitData = new OUData { OUID = "001", Name = "Centrala" };
+
+            _container.Get<Microsoft.Practices.Prism.Events.IEventAggregator>().GetEvent<AppInitializedEvent>().Publish("COMPLETED");
+
+            Assert.Equal("Špedicija d.o.o., 12345678", _shell.CompanyData);
+            Assert.Equal("(001) Centrala", _shell.OUData);
+            Assert.Equal("LoginView", LastView);
+            Assert.True(_shell.IsDataExchangeActive);
+            Assert.Equal("VEZA PREKINUTA!", _shell.DataExchangeModel.StatusInfo);
+        }
+
+        [Fact]
         public void NCTS_GoesToLoginWhenLoggedOutAndLoadsItsModuleWhenLoggedIn()
         {
             _shell.ShowNCTSCommand.Execute(null);

@@ -109,7 +109,7 @@ namespace Logistik.Tests
         [Fact]
         public void Settings_ShortTinAndOuidLeaveCompanyAndOrgUnitUnset()
         {
-            Parts.Sql("UPDATE appsettings SET paramvalue = CASE parameterid WHEN 'CMP003' THEN '1234567' ELSE '01' END WHERE parameterid IN ('CMP003', 'OU0001')");
+            Parts.Scalar("UPDATE appsettings SET paramvalue = CASE parameterid WHEN 'CMP003' THEN '1234567' ELSE '01' END WHERE parameterid IN ('CMP003', 'OU0001')");
 
             AppSettingsLoader.Current.LoadApplicationSettings();
 
