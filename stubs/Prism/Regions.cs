@@ -74,24 +74,18 @@ namespace Microsoft.Practices.Prism.Regions
             }
         }
 
+        /// <summary>
+        /// The view is made and shown on the region's dispatcher; the callback is always called.
+        /// </summary>
         public void RequestNavigate(string regionName, Uri source, Action<NavigationResult> navigationCallback)
         {
             NavigationContext context = new NavigationContext(source);
             ContentControl region;
-            object view = null;
             lock (_regions)
             {
                 _regions.TryGetValue(regionName, out region);
             }
-            try
-            {
-                view = ServiceLocator.Current.GetInstance(typeof(object), source.OriginalString);
-            }
-            catch (Exception)
-            {
-            }
-
-            if (region == null || view == null)
+            if (region == null)
             {
                 navigationCallback(new NavigationResult(context, false));
                 return;
@@ -99,6 +93,20 @@ namespace Microsoft.Practices.Prism.Regions
 
             region.Dispatcher.Invoke(new Action(() =>
             {
+                object view = null;
+                try
+                {
+                    view = ServiceLocator.Current.GetInstance(typeof(object), source.OriginalString);
+                }
+                catch (Exception)
+                {
+                }
+                if (view == null)
+                {
+                    navigationCallback(new NavigationResult(context, false));
+                    return;
+                }
+
                 INavigationAware previous = DataContextOf(region.Content);
                 if (previous != null)
                     previous.OnNavigatedFrom(context);
