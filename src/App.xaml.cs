@@ -37,7 +37,7 @@ namespace Logistik
 
             // "Local\" limits the mutex to the current session, and doubled braces give literal
             // ones, e.g. Local\{guid}{Name}.
-            string mutexName = string.Format(CultureInfo.InvariantCulture, "Local\\{{{0}}}{{{1}}}", executingAssembly.GetType().GUID, executingAssembly.GetName().Name);
+            string mutexName = string.Format(CultureInfo.InvariantCulture, "Local\\{{{0}}}{{{1}}}", typeof(App).GUID, executingAssembly.GetName().Name);
 
             // The mutex is owned at once, and createdNew is false when another copy already holds
             // it.

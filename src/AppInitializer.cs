@@ -206,10 +206,11 @@ namespace Logistik
                     RegistryKey key = Registry.LocalMachine.OpenSubKey(@"SOFTWARE\Digital solutions\Logistik CM", false);
                     if (key == null)
                     {
-                        key = Registry.LocalMachine.OpenSubKey(@"SOFTWARE\Digital solutions\Logistik CM", false);
+                        key = RegistryKey.OpenBaseKey(RegistryHive.LocalMachine, Environment.Is64BitProcess ? RegistryView.Registry32 : RegistryView.Registry64).OpenSubKey(@"SOFTWARE\Digital solutions\Logistik CM", false);
                     }
 
                     string appPath = key.GetValue("Path", "").ToString();
+                    key.Close();
 
                     XDocument xmlDoc = XDocument.Load(appPath + @"\connections.config");
 
@@ -222,7 +223,7 @@ namespace Logistik
 
                     // Takes the first child of the first connectionStrings element whose name
                     // attribute is "LogistikDatabase".
-                    XElement elDBSetup = xmlDoc.Descendants("connectionStrings").FirstOrDefault().Descendants().FirstOrDefault(d=> d.Attribute("name").Value == "LogistikDatabase");
+                    XElement elDBSetup = xmlDoc.Descendants("connectionStrings").FirstOrDefault().Descendants().FirstOrDefault(d=> (string)d.Attribute("name") == "LogistikDatabase");
                     
                     AppContext.Current.Logistic2007ConnString = elDBSetup.Attributes().FirstOrDefault(a => a.Name == "connectionString").Value.ToString();
                 }
@@ -246,7 +247,7 @@ namespace Logistik
                 RegistryKey key = Registry.LocalMachine.OpenSubKey(@"SOFTWARE\Logistic manager 2007", false);
                 if (key == null)
                 {
-                    key = Registry.LocalMachine.OpenSubKey(@"SOFTWARE\Logistic manager 2007", false);
+                    key = RegistryKey.OpenBaseKey(RegistryHive.LocalMachine, Environment.Is64BitProcess ? RegistryView.Registry32 : RegistryView.Registry64).OpenSubKey(@"SOFTWARE\Logistic manager 2007", false);
                 }
 
 

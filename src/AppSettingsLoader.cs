@@ -116,8 +116,11 @@ namespace Logistik
             parameters.CustomsTariffSource = GetSetting("APP011", settings).ParamValue;
             int ndlimit = 5;
             int t1limit = 15;
-            int.TryParse(GetSetting("DLMTNT", settings).ParamValue,out ndlimit);
-            int.TryParse(GetSetting("DLMTT1", settings).ParamValue, out t1limit);
+            int value;
+            if (int.TryParse(GetSetting("DLMTNT", settings).ParamValue, out value))
+                ndlimit = value;
+            if (int.TryParse(GetSetting("DLMTT1", settings).ParamValue, out value))
+                t1limit = value;
             parameters.DateLimitNT = ndlimit;
             parameters.DateLimitT1 = t1limit;
             AppContext.Current.AppParameters = parameters;

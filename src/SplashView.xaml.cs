@@ -9,7 +9,7 @@ namespace Logistik
     public partial class SplashView : Window
     {
         /// <summary>
-        /// One shared window, which ShowSplash reuses instead of opening another.
+        /// One shared window, which ShowSplash reuses until CloseSplash has closed it.
         /// </summary>
         static SplashView _splash;
         public SplashView()
@@ -30,6 +30,7 @@ namespace Logistik
         public static void CloseSplash()
         {
             _splash.Close();
+            _splash = null;
         }
         public void DisplayMessage(string message)
         {

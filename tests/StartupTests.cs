@@ -118,6 +118,17 @@ namespace Logistik.Tests
         }
 
         [Fact]
+        public void Settings_EmptyDateLimitsKeepTheirDefaults()
+        {
+            Parts.Scalar("UPDATE appsettings SET paramvalue = '' WHERE parameterid IN ('DLMTNT', 'DLMTT1')");
+
+            AppSettingsLoader.Current.LoadApplicationSettings();
+
+            Assert.Equal(5, AppContext.Current.AppParameters.DateLimitNT);
+            Assert.Equal(15, AppContext.Current.AppParameters.DateLimitT1);
+        }
+
+        [Fact]
         public void Startup_UnreachableDatabasePublishesItsErrorBeforeCompleted()
         {
             InstallConnections("Host=127.0.0.1;Port=1;Database=lm2007;Username=postgres;Timeout=3");
