@@ -63,7 +63,7 @@ namespace Logistik
         {
             using (EmployeeRepository repository = new EmployeeRepository())
             {
-                return repository.CeheckAdmin();
+                return repository.CheckAdmin();
             }
         }
 

@@ -5,7 +5,7 @@ namespace Logistik.Data
         /// <summary>
         /// True when an admin employee exists.
         /// </summary>
-        public bool CeheckAdmin()
+        public bool CheckAdmin()
         {
             return System.Convert.ToInt64(Scalar("SELECT COUNT(*) FROM employees WHERE isadmin")) > 0;
         }
