@@ -27,7 +27,7 @@ namespace Logistik.Shared
         }
 
         System.ComponentModel.BackgroundWorker _backgroundWorker = new System.ComponentModel.BackgroundWorker();
-        System.Timers.Timer _exchangeTimer;
+        System.Timers.Timer _checkTimer;
         readonly IEventAggregator _eventAggregator;
         public ClientNoChecker()
         {
@@ -39,9 +39,9 @@ namespace Logistik.Shared
         private void InitializeTimer()
         {
             // 20000 ms gives one check every 20 seconds, repeating until StopChecker.
-            _exchangeTimer = new System.Timers.Timer(20000);
-            _exchangeTimer.AutoReset = true;
-            _exchangeTimer.Elapsed += new System.Timers.ElapsedEventHandler(CheckClientAsync);
+            _checkTimer = new System.Timers.Timer(20000);
+            _checkTimer.AutoReset = true;
+            _checkTimer.Elapsed += new System.Timers.ElapsedEventHandler(CheckClientAsync);
 
         }
 
@@ -51,12 +51,12 @@ namespace Logistik.Shared
         /// </summary>
         public void StartChecker()
         {
-            if (_exchangeTimer == null)
+            if (_checkTimer == null)
                 InitializeTimer();
             
             ResetClient();
             _backgroundWorker.RunWorkerAsync();
-            _exchangeTimer.Start();
+            _checkTimer.Start();
          }
 
         /// <summary>
@@ -64,7 +64,7 @@ namespace Logistik.Shared
         /// </summary>
         public void StopChecker()
         {
-            _exchangeTimer.Stop();
+            _checkTimer.Stop();
         }
 
         /// <summary>
