@@ -225,7 +225,7 @@ namespace Logistik
                     // attribute is "LogistikDatabase".
                     XElement elDBSetup = xmlDoc.Descendants("connectionStrings").FirstOrDefault().Descendants().FirstOrDefault(d=> (string)d.Attribute("name") == "LogistikDatabase");
                     
-                    AppContext.Current.Logistic2007ConnString = elDBSetup.Attributes().FirstOrDefault(a => a.Name == "connectionString").Value.ToString();
+                    AppContext.Current.Logistic2007ConnString = elDBSetup.Attributes().FirstOrDefault(a => a.Name == "connectionString").Value;
                 }
 
             }

@@ -58,11 +58,9 @@ namespace Logistik
             // initialization reports completion.
             Application.Current.MainWindow = (Window)this.Shell;
 
-            AppInitializer appInitializer = AppInitializer.Current;
-
             // The handler is subscribed before StartInitialization so a completion raised
             // synchronously during that call is not missed.
-            appInitializer.InitializationCompleted += new Action<string>(OnInitializationCompleted);
+            AppInitializer.Current.InitializationCompleted += new Action<string>(OnInitializationCompleted);
 
             AppInitializer.Current.StartInitialization();       
         }
